@@ -61,8 +61,8 @@ namespace AnotherCheerMod
             Description = "Rage out!";
             DefaultKey = InputKey.K;
             Category = HotKeyManager.Categories[HotKeyCategory.Local];
-            // The predicate keeps the key from firing when no mission is loaded. The tick code
-            // reads Mission.Current without a null check.
+            // The predicate keeps the key from firing when no mission is loaded, so that a press
+            // between missions is not left to fire once the next one starts.
             Predicate = IsKeyActive;
         }
 
@@ -134,7 +134,7 @@ namespace AnotherCheerMod
     {
         public ProximityCheerKey() : base("ProximityCheerKey")
         {
-            DisplayName = "Poximity Cheer";
+            DisplayName = "Proximity Cheer";
             Description = "Inspire those around you!";
             DefaultKey = InputKey.Apostrophe;
             Category = HotKeyManager.Categories[HotKeyCategory.Local];
