@@ -21,6 +21,15 @@ namespace AnotherCheerMod
 
         internal static void Tick()
         {
+            // Intimidation ends with its mission, as Cheer's state does: outside one, IsInvalid
+            // would read a null Mission.Current.
+            if (Mission.Current == null)
+            {
+                intimidateActive = false;
+                teamAgents.Clear();
+                return;
+            }
+
             if (intimidateActive)
             {
                 // Iterates backwards so RemoveAt does not skip the next agent. While intimidation
