@@ -173,7 +173,7 @@ namespace AnotherCheerMod
 
             // The team cheer ends only once the queue has been drained and every cheer has
             // expired.
-            if (teamCheerAgents.Count == 0)
+            if (teamAgents.Count == 0 && teamCheerAgents.Count == 0)
                 teamCheering = false;
         }
 
