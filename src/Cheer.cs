@@ -98,9 +98,9 @@ namespace AnotherCheerMod
         {
             // A team or proximity press during a team cheer cancels it. The queue is dropped, and
             // every timer is treated as 0, so all cheering agents stop below.
-            bool cheer = teamPressed || proximityPressed;
+            bool cancel = teamPressed || proximityPressed;
 
-            if (cheer)
+            if (cancel)
             {
                 teamAgents.Clear();
             }
@@ -159,7 +159,7 @@ namespace AnotherCheerMod
             for (int i = teamCheerAgents.Count - 1; i > -1; i--)
             {
                 Agent agent = teamCheerAgents[i];
-                float timer = cheer ? 0f : teamCheerTimers[i];
+                float timer = cancel ? 0f : teamCheerTimers[i];
 
                 if (time < timer)
                     continue;
